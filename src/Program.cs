@@ -12,8 +12,8 @@ namespace InwerterApp
     class Program
     {
         private static HttpClient client = new HttpClient();
-        static string _apiToken = "YOUR_API_TOKEN";
-        static string sourceGuid = "YOUR_SOURCE_ENERGY_GUID";
+        static string _apiToken = Environment.GetEnvironmentVariable("ENERGY_API_TOKEN") ?? "YOUR_API_TOKEN";
+        static string sourceGuid = Environment.GetEnvironmentVariable("SOURCE_ENERGY_GUID") ?? "YOUR_SOURCE_ENERGY_GUID";
 
         static void Main(string[] args)
             {
@@ -32,7 +32,7 @@ namespace InwerterApp
         private static DateTime GetLastProductionDate()
             {
            
-                string _baseRestUrl = "https://energy-api.example/api/";
+                string _baseRestUrl = Environment.GetEnvironmentVariable("ENERGY_API_URL") ?? "https://energy-api.example/api/";
                 string _methodRestUrl = "GenerationProduction/GetLastProductionDate";
     
     
@@ -71,7 +71,7 @@ namespace InwerterApp
         static string SetEnergy(string parJson)
             {
 
-                string _baseRestUrl = "https://energy-api.example/api/";
+                string _baseRestUrl = Environment.GetEnvironmentVariable("ENERGY_API_URL") ?? "https://energy-api.example/api/";
                 string _methodRestUrl = "GenerationProduction/Add";
 
                 var client = new RestClient();
@@ -94,7 +94,7 @@ namespace InwerterApp
             int day = dt.Day;
             int hour = dt.Hour;
 
-            string _baseRestUrl = "http://192.168.1.180/solar_api/v1/";
+            string _baseRestUrl = Environment.GetEnvironmentVariable("INVERTER_URL") ?? "http://192.168.1.180/solar_api/v1/";
             string _methodRestUrl = "GetArchiveData.cgi";
     
     
@@ -140,7 +140,7 @@ namespace InwerterApp
         static string prepareJson(int year, int month, int day, int startHour, List<GodzinyEnergia> energyList )
         {
             GenerationClass generationClass = new GenerationClass();
-            generationClass.SourceEnergyGuid = "YOUR_SOURCE_ENERGY_GUID";
+            generationClass.SourceEnergyGuid = sourceGuid;
             // Day is packed as yyyyMMdd: 2021-03-05 gives 20210305.
             int data = (year) * 10000 + month* 100 + day;
             DateTime dataCurr = new DateTime(year, month, day);
