@@ -39,12 +39,12 @@ namespace InwerterApp.Tests
             // The service holds day D at hour 10: only D's later hours are sent, D + 1 has no file and
             // is skipped, and all of D + 2 is sent.
             DateTime d = DateTime.Today.AddDays(-4);
+            string day = d.ToString("yyyyMMdd");
             service.Items[Guid].Clear();
-            service.Items[Guid][long.Parse(d.ToString("yyyyMMdd")) * 100 + 10] = new GenerationItem { Day = int.Parse(d.ToString("yyyyMMdd")), Hour = 10, Production = 1 };
+            service.Items[Guid][long.Parse(day) * 100 + 10] = new GenerationItem { Day = int.Parse(day), Hour = 10, Production = 1 };
             WriteReadings(folder, d);
             WriteReadings(folder, d.AddDays(2));
             RunProgram();
-            string day = d.ToString("yyyyMMdd");
             string later = d.AddDays(2).ToString("yyyyMMdd");
             Assert.Equal(new[] { day + " 10: 1", day + " 11: 11", later + " 8: 17", later + " 9: 19", later + " 10: 21", later + " 11: 11" }, Held(service));
         }
