@@ -14,14 +14,18 @@ namespace InwerterApp
             List<GodzinyEnergia> energyList = new List<GodzinyEnergia>();
             jsonString = jsonString.Replace("\"inverter/1\"", "\"Inverter\"");
             jsonString = jsonString.Replace("\"EnergyReal_WAC_Sum_Produced\"", "\"EnergyReal\"");
-            // The offset skips the "Values" key and the text between it and the first value line;
-            // it depends on the inverter's exact formatting and whitespace.
-            int startIndex = jsonString.IndexOf("\"Values\"") + 27;
-            jsonString = jsonString.Substring(startIndex);
+            // The values lie between the brace after the "Values" key and the first closing brace;
+            // an archive with no "Values" key has no hours.
+            int startIndex = jsonString.IndexOf("\"Values\"");
+            if (startIndex < 0)
+            {
+                return energyList;
+            }
+            jsonString = jsonString.Substring(jsonString.IndexOf("{", startIndex) + 1);
             int endIndex = jsonString.IndexOf("}");
-            // Cutting six characters before the first closing brace drops the line break and
-            // indentation before it, so only "seconds" : value lines remain.
-            jsonString = jsonString.Substring(0, endIndex - 6);
+            // Trimming drops the line breaks and indentation around the values, so only
+            // "seconds" : value lines remain.
+            jsonString = jsonString.Substring(0, endIndex).Trim();
 
             string line;
 

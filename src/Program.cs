@@ -81,6 +81,12 @@ namespace InwerterApp
                 request.AddHeader("Token", _apiToken);
                 request.AddJsonBody(parJson);
                 IRestResponse response = client.Execute(request);
+                // A failed upload stops the run, so no later day is stored past it and the next run
+                // starts again from the last hour the service holds.
+                if (!response.IsSuccessful)
+                {
+                    throw new Exception(_methodRestUrl + " failed: " + response.StatusCode + " " + response.ErrorMessage);
+                }
 
             // The status code is returned as text.
             return response.StatusCode.ToString();
