@@ -47,23 +47,23 @@ namespace InwerterApp
                 IRestResponse response = client.Execute(request);
 
                 string body = response.Content;
-                string year;
-                string month;
-                string day;
-                string hour;
+                int year;
+                int month;
+                int day;
+                int hour;
                 DateTime dataOut = new DateTime(2020, 7, 1,00,00,00);
                 // A body of "0" means the service holds no production yet, and the default start
                 // date is kept.
                 if (body.Equals("0") ==false )
                 {
-                    year = Convert.ToInt32(body.Substring(0,4)).ToString();
-                    month = Convert.ToInt32(body.Substring(4,2)).ToString();
-                    day = Convert.ToInt32(body.Substring(6,2)).ToString();
+                    year = Convert.ToInt32(body.Substring(0,4));
+                    month = Convert.ToInt32(body.Substring(4,2));
+                    day = Convert.ToInt32(body.Substring(6,2));
                     // The hour is whatever lies between the eighth character and the last two, so
                     // "2021030514xx" gives 14.
-                    hour = Convert.ToInt32(body.Substring(8, body.Length-10)).ToString();
+                    hour = Convert.ToInt32(body.Substring(8, body.Length-10));
 
-                   dataOut = new DateTime(Convert.ToInt32(year),Convert.ToInt32(month), Convert.ToInt32(day), Convert.ToInt32(hour), 0, 0);
+                   dataOut = new DateTime(year,month, day, hour, 0, 0);
                 }
 
             return dataOut;
