@@ -128,7 +128,7 @@ namespace InwerterApp
 
                 // The hour from the service is passed as startHour, so only later hours are sent
                 // and the stored hour is not sent again.
-                string result = SetEnergy(parJson: prepareJson(year, month, day, hour, list));
+                SetEnergy(parJson: prepareJson(year, month, day, hour, list));
             }
         }
 
@@ -180,9 +180,7 @@ namespace InwerterApp
             }
 
 
-            string jsonToReturn = JsonConvert.SerializeObject(generationClass);
-
-            return jsonToReturn;
+            return JsonConvert.SerializeObject(generationClass);
 
         }
     }
