@@ -156,15 +156,15 @@ namespace InwerterApp
 
             for (int i = 0; i < energyList.Count; i++)
             {
-                var godzina = energyList[i];
+                var godzinyEnergia = energyList[i];
                 // Hours at or before startHour are already held by the service.
-                if (godzina.Godzina > startHour)
+                if (godzinyEnergia.Godzina > startHour)
                 {
                     // On today's date the loop stops at the current hour, because that hour is
                     // still incomplete; all later hours are skipped too.
                     if (DateTime.Now.Date.Equals(dataCurr))
                     {
-                        if (DateTime.Now.Hour.Equals(godzina.Godzina))
+                        if (DateTime.Now.Hour.Equals(godzinyEnergia.Godzina))
                         {
                             break;
                         }
@@ -172,8 +172,8 @@ namespace InwerterApp
                     GenerationItem generationItem = new GenerationItem()
                     {
                         Day = data,
-                        Hour = godzina.Godzina,
-                        Production = Decimal.ToInt32(godzina.Energia)
+                        Hour = godzinyEnergia.Godzina,
+                        Production = Decimal.ToInt32(godzinyEnergia.Energia)
                     };
                     generationClass.Items.Add(generationItem);
                 }
